@@ -361,8 +361,7 @@ public class EasyNotes : EditorWindow
 
     /// <summary>
     /// Rebuilds the saved order: each note goes to the slot equal to its order field when that slot
-    /// is in range and free; otherwise it is appended. Slots never claimed stay null, which the
-    /// draw loop skips.
+    /// is in range and free; otherwise it is appended. Slots never claimed are dropped.
     /// </summary>
     List<EasyNotesData> FindAllNotes()
     {
@@ -383,7 +382,7 @@ public class EasyNotes : EditorWindow
             if (note != null)
             {
                 // For example, with three assets and orders 0, 0 and 5, the first goes to slot 0
-                // and the other two are appended, giving [n0, null, null, n1, n2].
+                // and the other two are appended, giving [n0, n1, n2] once the empty slots are dropped.
                 if (note.order >= 0 && note.order < temp.Length && list[note.order] == null)
                     list[note.order] = note;
                 else
@@ -391,6 +390,7 @@ public class EasyNotes : EditorWindow
             }
         }
 
+        list.RemoveAll(note => note == null);
         return list;
     }
 
