@@ -319,7 +319,7 @@ public class EasyNotes : EditorWindow
         {
             // The component is destroyed before its list entry is removed; Remove finds the entry
             // by reference.
-            DestroyImmediate(sceneNotes[deleteScene]);
+            Undo.DestroyObjectImmediate(sceneNotes[deleteScene]);
             sceneNotes.Remove(sceneNotes[deleteScene]);
             deleteScene = -1;
         }
@@ -396,9 +396,13 @@ public class EasyNotes : EditorWindow
 
     void CreateNewNote()
     {
-        // The counter is incremented before use, so ids start at 1 and are unique per machine
-        // through EditorPrefs, not per project.
-        EditorPrefs.SetInt(prefix + "nextNoteId", EditorPrefs.GetInt(prefix + "nextNoteId", 0) + 1);
+        // The counter is incremented before use, so ids start at 1. It is kept per machine through
+        // EditorPrefs, not per project, so ids whose asset already exists are skipped.
+        do
+        {
+            EditorPrefs.SetInt(prefix + "nextNoteId", EditorPrefs.GetInt(prefix + "nextNoteId", 0) + 1);
+        }
+        while (AssetDatabase.LoadAssetAtPath<EasyNotesData>(notesFolder + "/" + EditorPrefs.GetInt(prefix + "nextNoteId", 0) + ".asset") != null);
 
         var temp = CreateInstance(typeof(EasyNotesData));
         var note = temp as EasyNotesData;

@@ -8,7 +8,7 @@ using UnityEditor;
 public class EasyNotesEditor : EditorWindow
 {
     static EasyNotesEditor window;
-    EasyNotesData note;
+    [SerializeField] EasyNotesData note;
     Vector2 scrollPosition;
 
     GUIStyle selectableLabelStyle;
@@ -20,6 +20,11 @@ public class EasyNotesEditor : EditorWindow
         // The note is assigned after Show, so OnGUI relies on it being set before the window's
         // first draw.
         window.note = note;
+    }
+
+    void OnEnable()
+    {
+        window = this;
     }
 
     public static void CloseWindow()
@@ -37,11 +42,11 @@ public class EasyNotesEditor : EditorWindow
 
         GUILayout.Space(5);
         GUILayout.Label("Note");
-        // Fields write straight into the asset object; nothing here calls SetDirty, so saving
-        // depends on the list window marking shown notes dirty each frame.
+        // Fields write straight into the asset object, which is then marked dirty so it is saved.
         note.note = EditorGUILayout.TextArea(note.note, selectableLabelStyle, GUILayout.ExpandWidth(true), GUILayout.ExpandHeight(true));
         note.tags = EditorGUILayout.TextField(new GUIContent("Tags", "Separate tags with a comma"),note.tags, GUILayout.ExpandWidth(true));
         note.color = EditorGUILayout.ColorField(new GUIContent("Background Color"), note.color);
+        EditorUtility.SetDirty(note);
         GUILayout.Space(5);
         GUILayout.Label("*All your changes are saved automatically.");
         GUILayout.Label("*You can just close the window when you are done.");

@@ -270,3 +270,11 @@ public static class AssetDatabase
     {
     }
 }
+
+public static class Undo
+{
+    public static void DestroyObjectImmediate(Object objectToUndo)
+    {
+        Object.DestroyImmediate(objectToUndo);
+    }
+}

@@ -253,3 +253,7 @@ public class TextAreaAttribute : Attribute
 public class HideInInspector : Attribute
 {
 }
+
+public class SerializeField : Attribute
+{
+}

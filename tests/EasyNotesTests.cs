@@ -93,14 +93,16 @@ public class EasyNotesTests
     [Fact]
     public void NewNoteMakesNumberedAssetsOnTopAndOpensTheNoteWindow()
     {
+        MakeNote(1, "Kept");
         Open();
         Click("(New Note)");
         Click("(New Note)");
 
         Assert.Contains("# New Note", screen);
-        Assert.Equal(2, Note(2).id);
-        Assert.Equal(0, Note(2).order);
-        Assert.Equal(1, Note(1).order);
+        Assert.Equal(3, Note(3).id);
+        Assert.Equal(0, Note(3).order);
+        Assert.Equal(1, Note(2).order);
+        Assert.Equal("Kept", Note(1).note);
     }
 
     [Fact]
