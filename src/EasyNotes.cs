@@ -365,25 +365,25 @@ public class EasyNotes : EditorWindow
     /// </summary>
     List<EasyNotesData> FindAllNotes()
     {
-        string[] temp = AssetDatabase.FindAssets(string.Format("t:{0}", typeof(EasyNotesData)), new string[] { notesFolder });
+        string[] guids = AssetDatabase.FindAssets(string.Format("t:{0}", typeof(EasyNotesData)), new string[] { notesFolder });
 
         List<EasyNotesData> list = new List<EasyNotesData>();
         // Pre-filled with nulls so notes can be placed directly at their order index.
-        for (int i = 0; i < temp.Length; i++)
+        for (int i = 0; i < guids.Length; i++)
         {
             list.Add(null);
         }
 
-        for (int i = 0; i < temp.Length; i++)
+        for (int i = 0; i < guids.Length; i++)
         {
-            string path = AssetDatabase.GUIDToAssetPath(temp[i]);
+            string path = AssetDatabase.GUIDToAssetPath(guids[i]);
             EasyNotesData note = AssetDatabase.LoadAssetAtPath<EasyNotesData>(path);
 
             if (note != null)
             {
                 // For example, with three assets and orders 0, 0 and 5, the first goes to slot 0
                 // and the other two are appended, giving [n0, n1, n2] once the empty slots are dropped.
-                if (note.order >= 0 && note.order < temp.Length && list[note.order] == null)
+                if (note.order >= 0 && note.order < guids.Length && list[note.order] == null)
                     list[note.order] = note;
                 else
                     list.Add(note);
