@@ -404,8 +404,7 @@ public class EasyNotes : EditorWindow
         }
         while (AssetDatabase.LoadAssetAtPath<EasyNotesData>(notesFolder + "/" + EditorPrefs.GetInt(prefix + "nextNoteId", 0) + ".asset") != null);
 
-        var temp = CreateInstance(typeof(EasyNotesData));
-        var note = temp as EasyNotesData;
+        var note = CreateInstance<EasyNotesData>();
 
         note.id = EditorPrefs.GetInt(prefix + "nextNoteId", 0);
         // New notes go to the top; their order is set on the next draw.

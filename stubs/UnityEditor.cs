@@ -81,7 +81,7 @@ public class EditorWindow : ScriptableObject
 
     public static T GetWindow<T>(bool utility, string title) where T : EditorWindow
     {
-        var window = open.OfType<T>().FirstOrDefault() ?? (T)CreateInstance(typeof(T));
+        var window = open.OfType<T>().FirstOrDefault() ?? CreateInstance<T>();
         window.title = title;
         window.Show();
         return window;

@@ -70,6 +70,11 @@ public class ScriptableObject : Object
         Call(instance, "OnEnable");
         return instance;
     }
+
+    public static T CreateInstance<T>() where T : ScriptableObject
+    {
+        return (T)CreateInstance(typeof(T));
+    }
 }
 
 public record struct Color(float r, float g, float b, float a)

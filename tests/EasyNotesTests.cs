@@ -57,7 +57,7 @@ public class EasyNotesTests
 
     static void MakeNote(int id, string text, string tags = "", int order = -1)
     {
-        var note = (EasyNotesData)ScriptableObject.CreateInstance(typeof(EasyNotesData));
+        var note = ScriptableObject.CreateInstance<EasyNotesData>();
         note.id = id;
         note.note = text;
         note.tags = tags;
