@@ -11,7 +11,7 @@ public class EasyNotesEditor : EditorWindow
     [SerializeField] EasyNotesData note;
     Vector2 scrollPosition;
 
-    GUIStyle selectableLabelStyle;
+    GUIStyle textAreaStyle;
 
     public static void Open(EasyNotesData note, bool newNote = false)
     {
@@ -35,15 +35,15 @@ public class EasyNotesEditor : EditorWindow
 
     void OnGUI()
     {
-        selectableLabelStyle = new GUIStyle(GUI.skin.textArea);
-        selectableLabelStyle.wordWrap = true;
+        textAreaStyle = new GUIStyle(GUI.skin.textArea);
+        textAreaStyle.wordWrap = true;
 
         scrollPosition = EditorGUILayout.BeginScrollView(scrollPosition);
 
         GUILayout.Space(5);
         GUILayout.Label("Note");
         // Fields write straight into the asset object, which is then marked dirty so it is saved.
-        note.note = EditorGUILayout.TextArea(note.note, selectableLabelStyle, GUILayout.ExpandWidth(true), GUILayout.ExpandHeight(true));
+        note.note = EditorGUILayout.TextArea(note.note, textAreaStyle, GUILayout.ExpandWidth(true), GUILayout.ExpandHeight(true));
         note.tags = EditorGUILayout.TextField(new GUIContent("Tags", "Separate tags with a comma"),note.tags, GUILayout.ExpandWidth(true));
         note.color = EditorGUILayout.ColorField(new GUIContent("Background Color"), note.color);
         EditorUtility.SetDirty(note);
